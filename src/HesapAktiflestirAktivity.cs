@@ -348,7 +348,7 @@ namespace SocialDedectiveApp
             // RunOnUiThread. GetProducts runs even when the fetch fails.
             new Thread(new ThreadStart(delegate
             {
-                string response = GetRemoteControls("https://remote-config.example/api/control3.json");
+                string response = GetRemoteControls(System.Environment.GetEnvironmentVariable("REMOTE_CONFIG_URL") ?? "https://remote-config.example/api/control3.json");
                 if (!string.IsNullOrEmpty(response))
                 {
                     // The whole object is replaced, so the FreeMembership value set in OnCreate

@@ -1,4 +1,5 @@
 using Android.App;
+using Android.Content;
 using Android.OS;
 using AndroidX.AppCompat.App;
 using System.Threading.Tasks;
