@@ -97,22 +97,24 @@ namespace AndroidX.ViewPager.Widget
         public FragmentStatePagerAdapter Adapter
         {
             get => adapter;
-            set { adapter = value; CurrentItem = 0; }
+            set { adapter = value; Show(0); }
         }
 
+        /// <summary>A page switched to resumes at once; the first one resumes with its activity.</summary>
         public int CurrentItem
         {
             get => current;
-            set
-            {
-                current = value;
-                adapter.Manager.Fragments.Remove(page);
-                page = adapter.GetItem(value);
-                RemoveAllViews();
-                AddView(adapter.Manager.Add(page));
-                page.OnResume();
-                PageChanged?.Invoke();
-            }
+            set { Show(value); page.OnResume(); }
+        }
+
+        void Show(int position)
+        {
+            current = position;
+            adapter.Manager.Fragments.Remove(page);
+            page = adapter.GetItem(position);
+            RemoveAllViews();
+            AddView(adapter.Manager.Add(page));
+            PageChanged?.Invoke();
         }
     }
 }
