@@ -28,7 +28,16 @@ namespace Android.App
         /// <summary>Where the screen, toasts, opened addresses and crashes are written.</summary>
         public static TextWriter Out = Console.Out;
         public static string PackageName { get; private set; }
-        public static Activity Top => stack.LastOrDefault();
+        /// <summary>The front activity, read on the UI thread like everything the host shows.</summary>
+        public static Activity Top
+        {
+            get
+            {
+                Activity a = null;
+                Send(() => a = stack.LastOrDefault());
+                return a;
+            }
+        }
 
         /// <summary>
         /// Reads the app's resources and manifest, then starts its MainLauncher activity on an empty stack.
@@ -81,6 +90,13 @@ namespace Android.App
         }
 
         public static string Screen()
+        {
+            string screen = null;
+            Send(() => screen = Draw());
+            return screen;
+        }
+
+        static string Draw()
         {
             var a = Top;
             if (a == null) return "(the app is closed)\n";

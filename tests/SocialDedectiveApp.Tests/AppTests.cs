@@ -54,14 +54,7 @@ namespace SocialDedectiveApp.Tests
         static string Run(params string[] commands)
         {
             foreach (var command in commands) Host.Run(command);
-            return Screen();
-        }
-
-        static string Screen()
-        {
-            string screen = null;
-            Host.Send(() => screen = Host.Screen());
-            return screen;
+            return Host.Screen();
         }
 
         /// <summary>First launch, past the introduction, to the activation screen of a platform.</summary>
@@ -77,8 +70,8 @@ namespace SocialDedectiveApp.Tests
         public void Launch_FirstOpensIntroductionAndStoresFirstOpen_LaterOpensMainScreen()
         {
             Host.Launch(typeof(Splash).Assembly);
-            Until(() => Screen().Contains("bg1.json"));
-            var splash = Screen();
+            Until(() => Host.Screen().Contains("bg1.json"));
+            var splash = Host.Screen();
             Assert.Contains("AppName  TextView  Social Detective", splash);
             Assert.Contains("LottieView  LottieAnimationView  bg1.json", splash);
             Assert.Equal(Color.Transparent.ToArgb(), Host.Top.Window.StatusBarColor);
@@ -255,7 +248,7 @@ namespace SocialDedectiveApp.Tests
             Assert.Contains("-- AskReviewDialog --", Run("back"));
             Host.Run("click btnDegerlendir");
             Assert.Contains("opens market://details?id=com.companyname.socialdedectiveapp", output.ToString());
-            Assert.DoesNotContain("AskReviewDialog", Screen());
+            Assert.DoesNotContain("AskReviewDialog", Host.Screen());
             Assert.Equal("NO", Application.Context.GetSharedPreferences("Ask", FileCreationMode.Private).GetString("Ask1", null));
 
             Assert.DoesNotContain("AskReviewDialog", Run("back", "click btnAktiflestir", "wait 0.5"));
