@@ -352,8 +352,15 @@ namespace SocialDedectiveApp
                 if (!string.IsNullOrEmpty(response))
                 {
                     // The whole object is replaced, so the FreeMembership value set in OnCreate
-                    // only holds until a response arrives.
-                    CheckRemoteControl1 = JsonConvert.DeserializeObject<CheckRemoteControl>(response.ToString());
+                    // only holds until a JSON response arrives. Any other body, such as a portal
+                    // page, counts as a failed fetch.
+                    try
+                    {
+                        CheckRemoteControl1 = JsonConvert.DeserializeObject<CheckRemoteControl>(response.ToString());
+                    }
+                    catch (JsonException)
+                    {
+                    }
 
                     if (CheckRemoteControl1 != null)
                     {

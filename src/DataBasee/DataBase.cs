@@ -36,7 +36,7 @@ namespace SocialDedectiveApp.DataBasee
         /// </summary>
         public static void CreateDataBase()
         {
-            var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+            using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
             // CreateTable creates a table only if it is missing, so running this on every launch
             // keeps existing rows.
             conn.CreateTable<AKTIF_MEDYALAR>();
@@ -55,7 +55,7 @@ namespace SocialDedectiveApp.DataBasee
         {
             try
             {
-                var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                 conn.Insert(GelenDoluTablo);
                 conn.Close();
                 return true;
@@ -72,12 +72,13 @@ namespace SocialDedectiveApp.DataBasee
         /// <returns>Returns all rows and columns from database table.</returns>
         public static List<AKTIF_MEDYALAR> AKTIF_MEDYALAR_GETIR()
         {
-            // Repeats the query until it succeeds. An empty table gives an empty list.
-            while (true)
+            // Tries the query up to three times. An empty table, or a read that keeps failing,
+            // gives an empty list.
+            for (int deneme = 0; deneme < 3; deneme++)
             {
                 try
                 {
-                    var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                    using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                     List<AKTIF_MEDYALAR> items = conn.Query<AKTIF_MEDYALAR>("Select * From AKTIF_MEDYALAR");
                     conn.Close();
                     return items;
@@ -87,13 +88,14 @@ namespace SocialDedectiveApp.DataBasee
                     continue;
                 }
             }
+            return new List<AKTIF_MEDYALAR>();
         }
 
         public static bool AKTIF_MEDYALAR_TEMIZLE()
         {
             try
             {
-                var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                 // Removes every row. The table and its columns stay in place.
                 conn.Query<AKTIF_MEDYALAR>("Delete From AKTIF_MEDYALAR");
                 conn.Close();
@@ -114,7 +116,7 @@ namespace SocialDedectiveApp.DataBasee
         {
             try
             {
-                var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                 conn.Update(Tablo);
                 conn.Close();
                 return true;
@@ -138,7 +140,7 @@ namespace SocialDedectiveApp.DataBasee
         {
             try
             {
-                var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                 conn.Insert(GelenDoluTablo);
                 conn.Close();
                 return true;
@@ -156,12 +158,12 @@ namespace SocialDedectiveApp.DataBasee
         /// <returns>Returns all rows and columns from database table.</returns>
         public static List<ABONELIK_DURUM> ABONELIK_DURUM_GETIR()
         {
-            // Repeats until the read succeeds, like AKTIF_MEDYALAR_GETIR.
-            while (true)
+            // Tries up to three times, like AKTIF_MEDYALAR_GETIR.
+            for (int deneme = 0; deneme < 3; deneme++)
             {
                 try
                 {
-                    var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                    using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                     List<ABONELIK_DURUM> items = conn.Query<ABONELIK_DURUM>("Select * From ABONELIK_DURUM");
                     conn.Close();
                     return items;
@@ -171,13 +173,14 @@ namespace SocialDedectiveApp.DataBasee
                     continue;
                 }
             }
+            return new List<ABONELIK_DURUM>();
         }
 
         public static bool ABONELIK_DURUM_TEMIZLE()
         {
             try
             {
-                var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                 conn.Query<AKTIF_MEDYALAR>("Delete From ABONELIK_DURUM");
                 conn.Close();
                 return true;
@@ -196,7 +199,7 @@ namespace SocialDedectiveApp.DataBasee
         {
             try
             {
-                var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
+                using var conn = new SQLiteConnection(Path.Combine(documentsFolder(), "SocialDedective.db"));
                 conn.Update(Tablo);
                 conn.Close();
                 return true;

@@ -199,7 +199,7 @@ namespace SocialDedectiveApp.Tests
         }
 
         [Fact]
-        public void DataBase_AddReadUpdateClear_BothTables()
+        public async Task DataBase_AddReadUpdateClear_BothTables()
         {
             Assert.False(DataBase.AKTIF_MEDYALAR_EKLE(new AKTIF_MEDYALAR()));
             new DataBase();
@@ -219,6 +219,13 @@ namespace SocialDedectiveApp.Tests
             Assert.Equal(abonelik.localid, Assert.Single(DataBase.ABONELIK_DURUM_GETIR()).localid);
             Assert.True(DataBase.ABONELIK_DURUM_TEMIZLE());
             Assert.Empty(DataBase.ABONELIK_DURUM_GETIR());
+
+            // A read that keeps failing, here on a locked file, gives up with an empty list.
+            using var kilit = new SQLiteConnection(Path.Combine(DataBase.documentsFolder(), "SocialDedective.db"));
+            kilit.Execute("BEGIN EXCLUSIVE");
+            var okumalar = Task.Run(() => (DataBase.AKTIF_MEDYALAR_GETIR().Count, DataBase.ABONELIK_DURUM_GETIR().Count));
+            Assert.Equal((0, 0), await okumalar.WaitAsync(TimeSpan.FromSeconds(15)));
+            kilit.Execute("COMMIT");
         }
 
         /// <summary>Serves the control file on loopback for the given number of requests.</summary>
@@ -256,11 +263,15 @@ namespace SocialDedectiveApp.Tests
         }
 
         [Fact]
-        public void ReviewPrompt_NotShownWhenControlSaysFalse()
+        public void ReviewPrompt_NotShownWhenControlSaysFalseOrIsNotJson()
         {
             ServeControl("{\"AskReview\": false}", 1);
             Assert.DoesNotContain("AskReviewDialog", OpenActivation("Instagram"));
             Assert.Null(Application.Context.GetSharedPreferences("Ask", FileCreationMode.Private).GetString("Ask1", null));
+
+            ServeControl("<html>Portal login</html>", 1);
+            Assert.DoesNotContain("AskReviewDialog", Run("back", "click btnAktiflestir", "wait 0.5"));
+            Assert.Equal("HesapAktiflestirAktivity", TopName);
         }
     }
 }
