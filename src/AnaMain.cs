@@ -22,9 +22,9 @@ namespace SocialDedectiveApp
             // A platform's Index is its position, and mediaIndex in AKTIF_MEDYALAR refers to it.
             SosyalMediaFragment[] Sayfalar =
             {
-                new SosyalMediaFragment { Index = 0, Isim = "Instagram", GorselID = Resource.Drawable.instagram, Tipii = HesapAktiflestirAktivity.Tipi.KullaniciAdi },
-                new SosyalMediaFragment { Index = 1, Isim = "WhatsApp", GorselID = Resource.Drawable.whatsapp, Tipii = HesapAktiflestirAktivity.Tipi.Numara },
-                new SosyalMediaFragment { Index = 2, Isim = "Facebook", GorselID = Resource.Drawable.facebook, Tipii = HesapAktiflestirAktivity.Tipi.Link }
+                new SosyalMediaFragment { Index = 0, Isim = "Instagram", GorselID = Resource.Drawable.instagram, Tipi = HesapAktiflestirAktivity.Tipi.KullaniciAdi },
+                new SosyalMediaFragment { Index = 1, Isim = "WhatsApp", GorselID = Resource.Drawable.whatsapp, Tipi = HesapAktiflestirAktivity.Tipi.Numara },
+                new SosyalMediaFragment { Index = 2, Isim = "Facebook", GorselID = Resource.Drawable.facebook, Tipi = HesapAktiflestirAktivity.Tipi.Link }
             };
             ICharSequence[] Basliklar = Sayfalar.Select(x => (ICharSequence)new String(x.Isim)).ToArray();
 

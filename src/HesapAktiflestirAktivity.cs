@@ -31,14 +31,14 @@ namespace SocialDedectiveApp
             public static int Index { get; set; }
             public static string Isim { get; set; }
             public static int GorselID { get; set; }
-            public static Tipi Tipii { get; set; }
+            public static Tipi Tipi { get; set; }
             public static int NotiCount { get; set; }
         }
 
         public static class UrunDetay_Helper
         {
-            public static InAppBillingProduct InAppBillingProduct1 { get; set; }
-            public static HesapAktiflestirAktivity HesapAktiflestirAktivity1 { get; set; }
+            public static InAppBillingProduct InAppBillingProduct { get; set; }
+            public static HesapAktiflestirAktivity HesapAktiflestirAktivity { get; set; }
         }
 
         /// <summary>
@@ -57,14 +57,14 @@ namespace SocialDedectiveApp
         Button BaslatButton;
 
         TextInputEditText LinkEdit;
-        RelativeLayout rootViewww;
+        RelativeLayout rootView;
         
-        ImageView Gorsell;
+        ImageView Gorsel;
 
-        CheckRemoteControl CheckRemoteControl1 = new CheckRemoteControl();
+        CheckRemoteControl RemoteControl = new CheckRemoteControl();
 
-        DinamikAdresSec DinamikActionSheet1;
-        List<Buttons_Image_DataModels> Butonlarr = new List<Buttons_Image_DataModels>();
+        DinamikAdresSec DinamikActionSheet;
+        List<Buttons_Image_DataModels> Butonlar = new List<Buttons_Image_DataModels>();
 
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -79,15 +79,15 @@ namespace SocialDedectiveApp
             SosyalMediaIsmi2 = FindViewById<TextView>(Resource.Id.SosyalMediaIsmii2);
             BaslatButton = FindViewById<Button>(Resource.Id.btnSendSugges2);
             LinkEdit = FindViewById<TextInputEditText>(Resource.Id.LinkEditText);
-            rootViewww = FindViewById<RelativeLayout>(Resource.Id.adViewLayoutt);
-            Gorsell = FindViewById<ImageView>(Resource.Id.PLATFORM);
+            rootView = FindViewById<RelativeLayout>(Resource.Id.adViewLayoutt);
+            Gorsel = FindViewById<ImageView>(Resource.Id.PLATFORM);
 
             GeriButton.Click += GeriButton_Click;
-            BaslatButton.Click += BaslatButton_ClickAsync;
+            BaslatButton.Click += BaslatButton_Click;
 
             SosyalMediaIsmi.Text = SecilenSosyalMedia.Isim;
             SosyalMediaIsmi2.Text = SecilenSosyalMedia.Isim;
-            Gorsell.SetImageResource(SecilenSosyalMedia.GorselID);
+            Gorsel.SetImageResource(SecilenSosyalMedia.GorselID);
 
             // Essentials and CurrentActivity both need this activity registered before the billing
             // calls, which use the current activity to show the store UI.
@@ -95,13 +95,13 @@ namespace SocialDedectiveApp
             CrossCurrentActivity.Current.Activity = this;
             CrossCurrentActivity.Current.Init(this, savedInstanceState);
 
-            CheckRemoteControl1.FreeMembership = false;
+            RemoteControl.FreeMembership = false;
 
-            if (SecilenSosyalMedia.Tipii == Tipi.KullaniciAdi)
+            if (SecilenSosyalMedia.Tipi == Tipi.KullaniciAdi)
             {
                 LinkEdit.Hint = Resources.GetText(Resource.String.BaslatEditHint);
             }
-            else if (SecilenSosyalMedia.Tipii == Tipi.Numara)
+            else if (SecilenSosyalMedia.Tipi == Tipi.Numara)
             {
                 LinkEdit.Hint = Resources.GetText(Resource.String.BaslatEditHint2);
             }
@@ -110,10 +110,10 @@ namespace SocialDedectiveApp
                 LinkEdit.Hint = Resources.GetText(Resource.String.BaslatEditHint3);
             }
             // Static reference to this instance, overwritten each time the screen is created.
-            UrunDetay_Helper.HesapAktiflestirAktivity1 = this;
+            UrunDetay_Helper.HesapAktiflestirAktivity = this;
         }
 
-        private void BaslatButton_ClickAsync(object sender, EventArgs e)
+        private void BaslatButton_Click(object sender, EventArgs e)
         {
             // Whitespace-only input counts as empty and shows the notice instead of starting a
             // purchase.
@@ -123,7 +123,7 @@ namespace SocialDedectiveApp
             }
             else
             {
-                var snackbar = Snackbar.Make(rootViewww, Resources.GetText(Resource.String.NobossNotice), Snackbar.LengthIndefinite)
+                var snackbar = Snackbar.Make(rootView, Resources.GetText(Resource.String.NobossNotice), Snackbar.LengthIndefinite)
                   .SetAction("OK", (view) =>
                   {
                   });
@@ -136,16 +136,16 @@ namespace SocialDedectiveApp
         {
             // The button's Tag has to be a boxed int, or this cast throws. Both tags start the
             // same purchase, and the sheet is dismissed whatever the tag.
-            int Tagg = (int)((Button)sender).Tag;
-            if (Tagg == 0)
+            int Tag = (int)((Button)sender).Tag;
+            if (Tag == 0)
             {
                 StartPayGoogle();
             }
-            else if (Tagg == 1)
+            else if (Tag == 1)
             {
                 StartPayGoogle();
             }
-            DinamikActionSheet1.Dismiss();
+            DinamikActionSheet.Dismiss();
         }
 
 
@@ -153,8 +153,8 @@ namespace SocialDedectiveApp
         {
             // This product ID has to match the one GetProducts queries and filters by, or restored
             // purchases will not be matched.
-            var Kredii = await PurchaseItem("xyz.android.sosyal.detective.73.kredi");
-            if (Kredii)
+            var Kredi = await PurchaseItem("xyz.android.sosyal.detective.73.kredi");
+            if (Kredi)
             {
                 // The record is added only after the purchase is consumed. NotiCount starts at
                 // zero for a newly activated account.
@@ -164,7 +164,7 @@ namespace SocialDedectiveApp
                     NotiCount = 0
                 });
 
-                var snackbar = Snackbar.Make(rootViewww, Resources.GetText(Resource.String.HesapBasariliBasladiText), Snackbar.LengthIndefinite)
+                var snackbar = Snackbar.Make(rootView, Resources.GetText(Resource.String.HesapBasariliBasladiText), Snackbar.LengthIndefinite)
                   .SetAction("OK", (view) =>
                   {
                       // The screen stays open until the user taps OK, because the snackbar is
@@ -188,7 +188,7 @@ namespace SocialDedectiveApp
                 NotiCount = 0
             });
 
-            var snackbar = Snackbar.Make(rootViewww, Resources.GetText(Resource.String.HesapBasariliBasladiText), Snackbar.LengthIndefinite)
+            var snackbar = Snackbar.Make(rootView, Resources.GetText(Resource.String.HesapBasariliBasladiText), Snackbar.LengthIndefinite)
               .SetAction("OK", (view) =>
               {
                   Finish();
@@ -243,7 +243,7 @@ namespace SocialDedectiveApp
                     }
                     else if (purchase.State == PurchaseState.PaymentPending)
                     {
-                        var snackbar = Snackbar.Make(rootViewww, Resources.GetText(Resource.String.PayError2), Snackbar.LengthIndefinite)
+                        var snackbar = Snackbar.Make(rootView, Resources.GetText(Resource.String.PayError2), Snackbar.LengthIndefinite)
                             .SetAction("OK", (view) =>
                             {
                                 return;
@@ -356,15 +356,15 @@ namespace SocialDedectiveApp
                     // page, counts as a failed fetch.
                     try
                     {
-                        CheckRemoteControl1 = JsonConvert.DeserializeObject<CheckRemoteControl>(response.ToString());
+                        RemoteControl = JsonConvert.DeserializeObject<CheckRemoteControl>(response.ToString());
                     }
                     catch (JsonException)
                     {
                     }
 
-                    if (CheckRemoteControl1 != null)
+                    if (RemoteControl != null)
                     {
-                        if (CheckRemoteControl1.AskReview)
+                        if (RemoteControl.AskReview)
                         {
                             var preferences = Android.App.Application.Context.GetSharedPreferences("Ask", FileCreationMode.Private);
                             string mystring = preferences.GetString("Ask1", string.Empty);
@@ -417,7 +417,7 @@ namespace SocialDedectiveApp
                     {
                         // If the store returns no product info, the previously stored product is
                         // kept.
-                        UrunDetay_Helper.InAppBillingProduct1 = list2[0];
+                        UrunDetay_Helper.InAppBillingProduct = list2[0];
                     }
                     var list = odemeOkmu.ToList();
                     List<InAppBillingPurchase> FilteredList = new List<InAppBillingPurchase>();

@@ -16,7 +16,7 @@ namespace SocialDedectiveApp
         public int Index { get; set; }
         public string Isim { get; set; }
         public int GorselID { get; set; }
-        public HesapAktiflestirAktivity.Tipi Tipii { get; set; }
+        public HesapAktiflestirAktivity.Tipi Tipi { get; set; }
 
         TextView DurumText;
         int NotiCount;
@@ -33,7 +33,7 @@ namespace SocialDedectiveApp
                 HesapAktiflestirAktivity.SecilenSosyalMedia.Index = Index;
                 HesapAktiflestirAktivity.SecilenSosyalMedia.Isim = Isim;
                 HesapAktiflestirAktivity.SecilenSosyalMedia.GorselID = GorselID;
-                HesapAktiflestirAktivity.SecilenSosyalMedia.Tipii = Tipii;
+                HesapAktiflestirAktivity.SecilenSosyalMedia.Tipi = Tipi;
                 HesapAktiflestirAktivity.SecilenSosyalMedia.NotiCount = NotiCount;
                 Activity.StartActivity(typeof(HesapAktiflestirAktivity));
             };
