@@ -356,7 +356,7 @@ namespace SocialDedectiveApp
                     // page, counts as a failed fetch.
                     try
                     {
-                        RemoteControl = JsonConvert.DeserializeObject<CheckRemoteControl>(response.ToString());
+                        RemoteControl = JsonConvert.DeserializeObject<CheckRemoteControl>(response);
                     }
                     catch (JsonException)
                     {
@@ -367,15 +367,15 @@ namespace SocialDedectiveApp
                         if (RemoteControl.AskReview)
                         {
                             var preferences = Android.App.Application.Context.GetSharedPreferences("Ask", FileCreationMode.Private);
-                            string mystring = preferences.GetString("Ask1", string.Empty);
+                            string asked = preferences.GetString("Ask1", string.Empty);
                             // The flag is written before the dialog is shown, so the review prompt
                             // appears at most once for as long as the preferences are kept, even
                             // if the dialog is never answered.
-                            if (string.IsNullOrEmpty(mystring))
+                            if (string.IsNullOrEmpty(asked))
                             {
-                                var preferences50 = preferences.Edit();
-                                preferences50.PutString("Ask1", "NO");
-                                preferences50.Apply();
+                                var prefEdit = preferences.Edit();
+                                prefEdit.PutString("Ask1", "NO");
+                                prefEdit.Apply();
 
                                 RunOnUiThread(() =>
                                 {
@@ -406,23 +406,20 @@ namespace SocialDedectiveApp
                     // Finds purchases that are owned but not yet consumed, for example after a
                     // failed consume or a pending payment that has since completed, so the credit
                     // is not lost.
-                    var odemeOkmu = await CrossInAppBilling.Current.GetPurchasesAsync(ItemType.InAppPurchase, new Verify());
+                    var purchases = await CrossInAppBilling.Current.GetPurchasesAsync(ItemType.InAppPurchase, new Verify());
 
                     var productIds = new string[] { "xyz.android.sosyal.detective.73.kredi" };
 
                     var itemInfo = await CrossInAppBilling.Current.GetProductInfoAsync(ItemType.InAppPurchase, productIds);
 
-                    var list2 = itemInfo.ToList();
-                    if (list2.Count > 0)
+                    var products = itemInfo.ToList();
+                    if (products.Count > 0)
                     {
                         // If the store returns no product info, the previously stored product is
                         // kept.
-                        UrunDetay_Helper.InAppBillingProduct = list2[0];
+                        UrunDetay_Helper.InAppBillingProduct = products[0];
                     }
-                    var list = odemeOkmu.ToList();
-                    List<InAppBillingPurchase> FilteredList = new List<InAppBillingPurchase>();
-
-                    FilteredList = list.FindAll(item => item.ProductId == "xyz.android.sosyal.detective.73.kredi");
+                    List<InAppBillingPurchase> FilteredList = purchases.ToList().FindAll(item => item.ProductId == "xyz.android.sosyal.detective.73.kredi");
 
                     if (FilteredList.Count > 0)
                     {
@@ -473,7 +470,7 @@ namespace SocialDedectiveApp
         /// </summary>
         public string GetRemoteControls(string url)
         {
-            var request = (HttpWebRequest)WebRequest.Create(url);
+            var request = WebRequest.Create(url);
             request.ContentType = "*/*";
             request.Method = "GET";
 
@@ -481,11 +478,10 @@ namespace SocialDedectiveApp
             {
                 using (var response = request.GetResponse())
                 {
-                    using (var reader = response.GetResponseStream())
+                    using (var stream = response.GetResponseStream())
                     {
-                        var streamReader = new System.IO.StreamReader(reader);
-                        var responseFromServer = streamReader.ReadToEnd();
-                        return responseFromServer;
+                        var streamReader = new System.IO.StreamReader(stream);
+                        return streamReader.ReadToEnd();
                     }
                 }
             }

@@ -37,7 +37,7 @@ namespace SocialDedectiveApp
         {
             base.OnCreate(savedInstanceState);
             // Forces light mode for the whole app, whatever the device's dark theme setting is.
-            AppCompatDelegate.DefaultNightMode = (int)AppCompatDelegate.ModeNightNo;
+            AppCompatDelegate.DefaultNightMode = AppCompatDelegate.ModeNightNo;
             SetContentView(Resource.Layout.AnaMain);
              
             DinamikStatusBarColor statusBarColor = new DinamikStatusBarColor();
@@ -49,7 +49,7 @@ namespace SocialDedectiveApp
             
             // The constructor creates both tables, so the store exists before the next screen
             // reads it. The instance itself is not kept.
-            DataBase dtb = new DataBase();
+            new DataBase();
         }
 
         /// <summary>
