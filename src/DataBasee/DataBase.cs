@@ -60,9 +60,8 @@ namespace SocialDedectiveApp.DataBasee
                 conn.Close();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.Message;
                 return false;
             }
         }
@@ -101,9 +100,8 @@ namespace SocialDedectiveApp.DataBasee
                 conn.Close();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.ToString();
                 return false;
             }
         }
@@ -121,9 +119,8 @@ namespace SocialDedectiveApp.DataBasee
                 conn.Close();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.ToString();
                 return false;
             }
 
@@ -145,9 +142,8 @@ namespace SocialDedectiveApp.DataBasee
                 conn.Close();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.Message;
                 return false;
             }
         }
@@ -185,9 +181,8 @@ namespace SocialDedectiveApp.DataBasee
                 conn.Close();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.ToString();
                 return false;
             }
         }
@@ -204,9 +199,8 @@ namespace SocialDedectiveApp.DataBasee
                 conn.Close();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.ToString();
                 return false;
             }
 
